@@ -8,6 +8,65 @@ namespace SerialPortControl
 {
     public partial class MainForm : Form
     {
+        private byte[] buffer = new byte[100];//接收数据包
+        private int uart_rx_cnt = 0;
+        private int uart_rx_len = 0;
+        private int uart_rx_sop = 0;
+        private int uart_rx_eop = 0;
+        private int tx_cnt = 0;
+        private int rx_cnt = 0;
+        private string fileName;
+        private System.IO.FileStream fs;
+        private System.IO.StreamWriter sw;
+
+        public MainForm()
+        {
+            InitializeComponent();
+            if (Type.GetType("Mono.Runtime") != null)//Mono下不触发DataReceived，定时查询串口
+            {
+                Timer timer_rx = new Timer(components);
+                timer_rx.Interval = 50;
+                timer_rx.Tick += (s, e) => { if (serialPort1.IsOpen && serialPort1.BytesToRead > 0) serialPort1_DataReceived(serialPort1, null); };
+                timer_rx.Start();
+            }
+        }
+
+        private void SendPort(byte[] data)
+        {
+            if (!serialPort1.IsOpen)
+            {
+                MessageBox.Show("串口未打开");
+                return;
+            }
+            serialPort1.Write(data, 0, data.Length);
+        }
+
+        private void btn_open_Click(object sender, EventArgs e)
+        {
+            if (serialPort1.IsOpen)
+            {
+                serialPort1.Close();
+                btn_open.Text = "打开串口";
+                return;
+            }
+            try
+            {
+                serialPort1.PortName = cb_portnum.Text;
+                serialPort1.BaudRate = int.Parse(cb_baud.Text);
+                serialPort1.Open();
+                btn_open.Text = "关闭串口";
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void btn_save_Click(object sender, EventArgs e)
+        {
+            recv_savefile();
+        }
+
         private void serialPort1_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             int i;
