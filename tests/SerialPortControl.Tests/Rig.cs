@@ -1,0 +1,128 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SerialPortControl.Tests
+{
+    /// <summary>
+    /// 由 Program 的入口启动真实的 MainForm（Xvfb 下显示），测试在自建伪终端的另一端扮演测距机。
+    /// </summary>
+    static class Rig
+    {
+        public static readonly Form Window;
+        public static readonly string SlavePath;
+        static readonly int master;
+
+        static Rig()
+        {
+            Thread ui = new Thread(() => typeof(MainForm).Assembly.EntryPoint.Invoke(null, null));
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while ((Application.OpenForms.Count == 0 || !Application.OpenForms[0].IsHandleCreated) && DateTime.Now < end)
+                Thread.Sleep(50);
+            Window = Application.OpenForms[0];
+            master = posix_openpt(2 | 0x100);  // O_RDWR | O_NOCTTY
+            grantpt(master);
+            unlockpt(master);
+            SlavePath = Marshal.PtrToStringAnsi(ptsname(master));
+        }
+
+        public static T UI<T>(Func<T> f) { return (T)Window.Invoke(f); }
+        public static void UI(Action a) { Window.Invoke(a); }
+        public static T Get<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Window);
+        }
+        public static string Text(string name) { return UI(() => Get<Control>(name).Text); }
+        public static void Set(string name, string text) { UI(() => { Get<Control>(name).Text = text; }); }
+        public static void Click(string name) { UI(() => Get<Button>(name).PerformClick()); }
+
+        /// <summary>启动时的布局：右侧为配置与生产修正，FPGA参数隐藏。</summary>
+        public static void StartLayout()
+        {
+            UI(() =>
+            {
+                Get<Control>("gb_conf").Visible = true;
+                Get<Control>("groupBox5").Visible = true;
+                Get<Control>("groupBox3").Visible = false;
+                Window.Size = new System.Drawing.Size(1228, 732);
+            });
+        }
+
+        /// <summary>用 btn_open 在测试的伪终端上打开串口。</summary>
+        public static void Open()
+        {
+            if (UI(() => Get<System.IO.Ports.SerialPort>("serialPort1").IsOpen))
+                return;
+            Set("cb_portnum", SlavePath);
+            Click("btn_open");
+            Assert.True(UI(() => Get<System.IO.Ports.SerialPort>("serialPort1").IsOpen));
+        }
+
+        /// <summary>点击按钮，返回线路上收到的帧（十六进制）并核对 listBox_TX 与 tb_txcnt。</summary>
+        public static string Sent(string button)
+        {
+            Open();
+            Read(1000, 0);
+            int tx = int.Parse(Text("tb_txcnt"));
+            Click(button);
+            string line = BitConverter.ToString(Read(1000, 300));
+            Assert.Equal(line, UI(() => Get<ListBox>("listBox_TX").Items[Get<ListBox>("listBox_TX").Items.Count - 1].ToString()));
+            Assert.Equal((tx + 1).ToString(), Text("tb_txcnt"));
+            return line;
+        }
+
+        /// <summary>在线路上写一帧应答，等到 tb_rxcnt 计数。</summary>
+        public static void Reply(string hex)
+        {
+            Open();
+            int rx = int.Parse(Text("tb_rxcnt"));
+            byte[] frame = Array.ConvertAll(hex.Split('-'), h => Convert.ToByte(h, 16));
+            write(master, frame, (IntPtr)frame.Length);
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (Text("tb_rxcnt") == rx.ToString() && DateTime.Now < end)
+                Thread.Sleep(20);
+            Assert.Equal((rx + 1).ToString(), Text("tb_rxcnt"));
+        }
+
+        /// <summary>读线路上的数据，直到 quiet 毫秒内不再有数据。</summary>
+        static byte[] Read(int max, int quiet)
+        {
+            byte[] buf = new byte[max];
+            int n = 0;
+            int[] pfd = { master, 1 };  // struct pollfd: fd, events = POLLIN
+            int wait = quiet > 0 ? 3000 : 0;
+            while (n < max && poll(pfd, (UIntPtr)1, wait) > 0)
+            {
+                int r = (int)read(master, buf, n, (IntPtr)(max - n));
+                if (r <= 0) break;
+                n += r;
+                wait = quiet;
+            }
+            Array.Resize(ref buf, n);
+            return buf;
+        }
+
+        static long read(int fd, byte[] buf, int offset, IntPtr count)
+        {
+            GCHandle h = GCHandle.Alloc(buf, GCHandleType.Pinned);
+            try { return (long)read(fd, h.AddrOfPinnedObject() + offset, count); }
+            finally { h.Free(); }
+        }
+
+        [DllImport("libc", SetLastError = true)] static extern int posix_openpt(int flags);
+        [DllImport("libc")] static extern int grantpt(int fd);
+        [DllImport("libc")] static extern int unlockpt(int fd);
+        [DllImport("libc")] static extern IntPtr ptsname(int fd);
+        [DllImport("libc")] static extern int poll(int[] fds, UIntPtr nfds, int timeout);
+        [DllImport("libc")] static extern IntPtr read(int fd, IntPtr buf, IntPtr count);
+        [DllImport("libc")] static extern IntPtr write(int fd, byte[] buf, IntPtr count);
+    }
+}
