@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -66,16 +67,19 @@ namespace SerialPortControl.Tests
             Assert.True(UI(() => Get<System.IO.Ports.SerialPort>("serialPort1").IsOpen));
         }
 
-        /// <summary>点击按钮，返回线路上收到的帧（十六进制）并核对 listBox_TX 与 tb_txcnt。</summary>
-        public static string Sent(string button)
+        /// <summary>填入输入框（"名=值;名=值"），点击按钮，返回线路上收到的帧（十六进制），并核对 listBox_TX 与 tb_txcnt。</summary>
+        public static string Sent(string button, string boxes = "", int frames = 1)
         {
             Open();
-            Read(1000, 0);
+            foreach (string box in boxes.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                Set(box.Split('=')[0], box.Split('=')[1]);
+            Read(0);
             int tx = int.Parse(Text("tb_txcnt"));
             Click(button);
-            string line = BitConverter.ToString(Read(1000, 300));
-            Assert.Equal(line, UI(() => Get<ListBox>("listBox_TX").Items[Get<ListBox>("listBox_TX").Items.Count - 1].ToString()));
-            Assert.Equal((tx + 1).ToString(), Text("tb_txcnt"));
+            string line = BitConverter.ToString(Read(200));
+            ListBox list = Get<ListBox>("listBox_TX");
+            Assert.Equal(line, UI(() => string.Join("-", list.Items.Cast<object>().Skip(list.Items.Count - frames))));
+            Assert.Equal((tx + frames).ToString(), Text("tb_txcnt"));
             return line;
         }
 
@@ -92,19 +96,24 @@ namespace SerialPortControl.Tests
             Assert.Equal((rx + 1).ToString(), Text("tb_rxcnt"));
         }
 
-        /// <summary>读线路上的数据，直到 quiet 毫秒内不再有数据。</summary>
-        static byte[] Read(int max, int quiet)
+        /// <summary>读线路上的数据，直到 quiet 毫秒内不再有数据（quiet 为 0 时只取已到的数据）。</summary>
+        static byte[] Read(int quiet)
         {
-            byte[] buf = new byte[max];
+            byte[] buf = new byte[1000];
             int n = 0;
             int[] pfd = { master, 1 };  // struct pollfd: fd, events = POLLIN
-            int wait = quiet > 0 ? 3000 : 0;
-            while (n < max && poll(pfd, (UIntPtr)1, wait) > 0)
+            DateTime end = DateTime.Now.AddMilliseconds(quiet > 0 ? 3000 : 0);
+            while (n < buf.Length)
             {
-                int r = (int)read(master, buf, n, (IntPtr)(max - n));
-                if (r <= 0) break;
-                n += r;
-                wait = quiet;
+                int left = Math.Max((int)(end - DateTime.Now).TotalMilliseconds, 0);
+                int ready = poll(pfd, (UIntPtr)1, left);
+                if (ready > 0)
+                {
+                    n += (int)read(master, buf, n, (IntPtr)(buf.Length - n));
+                    end = DateTime.Now.AddMilliseconds(quiet);
+                }
+                else if (ready == 0 || left == 0)  // 小于 0：被信号打断，再等
+                    break;
             }
             Array.Resize(ref buf, n);
             return buf;
