@@ -1,4 +1,5 @@
 using System.IO.Ports;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using static SerialPortControl.Tests.Rig;
@@ -19,6 +20,15 @@ namespace SerialPortControl.Tests
                 Assert.True(Get<Control>("groupBox5").Visible);
                 Assert.False(Get<Control>("groupBox3").Visible);
             });
+        }
+
+        [Fact]
+        public void SearchPorts_ListsThePortsOfThisMachineInCbPortnum()
+        {
+            Click("btn_ssuart");
+            string[] ports = SerialPort.GetPortNames();
+            Assert.Equal(ports, UI(() => Get<ComboBox>("cb_portnum").Items.Cast<string>().ToArray()));
+            Assert.Equal(ports.Length > 0 ? ports[0] : "未检测到串口", Text("cb_portnum"));
         }
 
         [Fact]
