@@ -40,9 +40,9 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort system_state ;  
-            ushort freq_set = ushort.Parse(tb_freq_set.Text);
+            if (!ushort.TryParse(tb_freq_set.Text, out ushort freq_set)) { MessageBox.Show("输入数据格式错误"); return; }
 
-            system_state = ushort.Parse(tb_enlarge_state.Text);
+            if (!ushort.TryParse(tb_enlarge_state.Text, out system_state)) { MessageBox.Show("输入数据格式错误"); return; }
             cmd[0] = 0x55;
             cmd[1] = 0x02;//命令头
             cmd[2] = 0x02;//命令长度
@@ -61,7 +61,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort scan_angle ;
-            scan_angle = ushort.Parse(tb_enlarge_state.Text);
+            if (!ushort.TryParse(tb_enlarge_state.Text, out scan_angle)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x01;//命令头
@@ -98,7 +98,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort cj_cnf;
-            cj_cnf=ushort.Parse(tb_bld.Text);
+            if (!ushort.TryParse(tb_bld.Text, out cj_cnf)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x04;//命令头
@@ -118,6 +118,10 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[24];
 
+            foreach (TextBox tb_adj in new TextBox[] { tb_adj1, tb_adj2, tb_adj3, tb_adj4, tb_adj5, tb_adj6, tb_adj7, tb_adj8, tb_adj9, tb_adj10 })
+            {
+                if (!Int16.TryParse(tb_adj.Text, out short adj)) { MessageBox.Show("输入数据格式错误"); return; }
+            }
             int adj1 = Int16.Parse(tb_adj1.Text);
             if ((adj1 & 0x8000) == 0x8000)
                 adj1 |= 0x8000;
@@ -233,7 +237,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort hvinit;
-            hvinit = ushort.Parse(tb_hvinit.Text);
+            if (!ushort.TryParse(tb_hvinit.Text, out hvinit)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x07;//命令头
@@ -321,7 +325,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort hbld;
-            hbld = ushort.Parse(tb_hbld.Text);
+            if (!ushort.TryParse(tb_hbld.Text, out hbld)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x0B;//命令头
@@ -341,7 +345,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort pluse_min;
-            pluse_min = ushort.Parse(tb_pluse_min.Text);
+            if (!ushort.TryParse(tb_pluse_min.Text, out pluse_min)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x0C;//命令头
@@ -378,15 +382,15 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[22];
 
-            ushort adjset1 = ushort.Parse(tb_adjset1.Text);
-            ushort adjset2 = ushort.Parse(tb_adjset2.Text);
-            ushort adjset3 = ushort.Parse(tb_adjset3.Text);
-            ushort adjset4 = ushort.Parse(tb_adjset4.Text);
-            ushort adjset5 = ushort.Parse(tb_adjset5.Text);
-            ushort adjset6 = ushort.Parse(tb_adjset6.Text);
-            ushort adjset7 = ushort.Parse(tb_adjset7.Text);
-            ushort adjset8 = ushort.Parse(tb_adjset8.Text);
-            ushort adjset9 = ushort.Parse(tb_adjset9.Text);
+            if (!ushort.TryParse(tb_adjset1.Text, out ushort adjset1)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset2.Text, out ushort adjset2)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset3.Text, out ushort adjset3)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset4.Text, out ushort adjset4)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset5.Text, out ushort adjset5)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset6.Text, out ushort adjset6)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset7.Text, out ushort adjset7)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset8.Text, out ushort adjset8)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_adjset9.Text, out ushort adjset9)) { MessageBox.Show("输入数据格式错误"); return; }
 
 
             cmd[0] = 0x55;
@@ -458,7 +462,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort lrpluset;
-            lrpluset = ushort.Parse(tb_lrpluset.Text);
+            if (!ushort.TryParse(tb_lrpluset.Text, out lrpluset)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x1B;//命令头
@@ -529,7 +533,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort pluse_max;
-            pluse_max = ushort.Parse(tb_pluse_max.Text);
+            if (!ushort.TryParse(tb_pluse_max.Text, out pluse_max)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x13;//命令头
@@ -549,7 +553,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort worktime;
-            worktime = ushort.Parse(tb_worktime.Text);
+            if (!ushort.TryParse(tb_worktime.Text, out worktime)) { MessageBox.Show("输入数据格式错误"); return; }
             cmd[0] = 0x55;
             cmd[1] = 0x20;//命令头
             cmd[2] = 0x02;//命令长度
@@ -585,6 +589,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[8];
             string str = tb_hardware_id.Text;
+            if (str.Length < 4) { MessageBox.Show("硬件ID需4个字符"); return; }
             cmd[0] = 0x55;
             cmd[1] = 0xE3;//命令头
             cmd[2] = 0x04;//命令长度
@@ -606,7 +611,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort hardware_numr;
-            hardware_numr = ushort.Parse(tb_hardware_num.Text);
+            if (!ushort.TryParse(tb_hardware_num.Text, out hardware_numr)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0xE4;//命令头
@@ -626,7 +631,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort software_id;
-            software_id = ushort.Parse(tb_software_id.Text);
+            if (!ushort.TryParse(tb_software_id.Text, out software_id)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0xE6;//命令头
@@ -646,7 +651,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort apd_num;
-            apd_num= ushort.Parse(tb_apd_num.Text);
+            if (!ushort.TryParse(tb_apd_num.Text, out apd_num)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0xE7;//命令头
@@ -666,7 +671,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort laser_num;
-            laser_num = ushort.Parse(tb_laser_num.Text);
+            if (!ushort.TryParse(tb_laser_num.Text, out laser_num)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0xE8;//命令头
@@ -732,7 +737,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort reserve_num;
-            reserve_num = ushort.Parse(tb_reserve_num.Text);
+            if (!ushort.TryParse(tb_reserve_num.Text, out reserve_num)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0xE9;//命令头
@@ -769,7 +774,7 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort temp_gp;
-            temp_gp = ushort.Parse(tb_tpg.Text);
+            if (!ushort.TryParse(tb_tpg.Text, out temp_gp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x23;//命令头
@@ -852,7 +857,8 @@ namespace SerialPortControl
         {
             byte[] cmd = new byte[6];
             ushort baud_set;
-            baud_set =(ushort)(uint.Parse(cb_set_baud.Text)/100);
+            if (!uint.TryParse(cb_set_baud.Text, out uint baud)) { MessageBox.Show("输入数据格式错误"); return; }
+            baud_set =(ushort)(baud/100);
 
             cmd[0] = 0x55;
             cmd[1] = 0x26;//命令头

@@ -15,6 +15,7 @@ namespace SerialPortControl
         private int uart_rx_eop = 0;
         private int tx_cnt = 0;
         private int rx_cnt = 0;
+        private bool closing = false;//正在关闭串口
         private string fileName;
         private System.IO.FileStream fs;
         private System.IO.StreamWriter sw;
@@ -26,7 +27,7 @@ namespace SerialPortControl
             {
                 Timer timer_rx = new Timer(components);
                 timer_rx.Interval = 50;
-                timer_rx.Tick += (s, e) => { if (serialPort1.IsOpen && serialPort1.BytesToRead > 0) serialPort1_DataReceived(serialPort1, null); };
+                timer_rx.Tick += (s, e) => { if (!closing && serialPort1.IsOpen && serialPort1.BytesToRead > 0) serialPort1_DataReceived(serialPort1, null); };
                 timer_rx.Start();
             }
         }
@@ -45,7 +46,11 @@ namespace SerialPortControl
         {
             if (serialPort1.IsOpen)
             {
-                serialPort1.Close();
+                closing = true;
+                System.Threading.Thread th_close = new System.Threading.Thread(serialPort1.Close);//另起线程关闭，接收线程中的Invoke仍能执行，不会互相等待
+                th_close.Start();
+                while (th_close.IsAlive) Application.DoEvents();
+                closing = false;
                 btn_open.Text = "打开串口";
                 return;
             }
@@ -84,6 +89,7 @@ namespace SerialPortControl
             }
             if (serialPort1.BytesToRead>= 100)
             {
+                serialPort1.DiscardInBuffer();//积压过多，丢弃后重新接收
                 return;            
             }
             len = serialPort1.BytesToRead;
@@ -103,6 +109,7 @@ namespace SerialPortControl
                 {
                     if((ReDatas[5]==0xd1)||(ReDatas[5]==0xd2)||(ReDatas[5]==0xd3))
                     {
+                        uart_rx_cnt = len;
                         uart_rx_eop = 1;
                         ReDatas.CopyTo(buffer, 0);
                     }
@@ -155,6 +162,8 @@ namespace SerialPortControl
               
                 if (uart_rx_sop == 1)
                 {
+                    if (uart_rx_cnt + len <= buffer.Length)
+                        Array.Copy(ReDatas, 0, buffer, uart_rx_cnt, len);//续接到数据包
                     uart_rx_cnt += len;
                     if (uart_rx_len == uart_rx_cnt)
                     {
@@ -191,11 +200,11 @@ namespace SerialPortControl
                     else if (buffer[0] == 0x7E)
                     {
                         chk_res = buffer[1];
-                        for (i = 2; i < len - 2; i++)
+                        for (i = 2; i < uart_rx_cnt - 2; i++)
                         {
                             chk_res = (byte)(buffer[i] ^ chk_res);
                         }
-                        if (chk_res != buffer[len-2])
+                        if (chk_res != buffer[uart_rx_cnt-2])
                         {
                             lb_data.Invoke((Action)(() => { lb_data.Items.Add("效验错误"); lb_data.SelectedIndex = lb_data.Items.Count - 1; }));
                         }                         
@@ -204,11 +213,11 @@ namespace SerialPortControl
                     {
                         rx_data_len = buffer[2];
                         chk_res = buffer[0];
-                        for (i = 1; i < len - 2; i++)
+                        for (i = 1; i < rx_data_len - 2; i++)
                         {
                             chk_res = (byte)(buffer[i] + chk_res);
                         }
-                        if (chk_res != buffer[len-2])
+                        if (chk_res != buffer[rx_data_len-2])
                         {
                             lb_data.Invoke((Action)(() => { lb_data.Items.Add("效验错误"); lb_data.SelectedIndex = lb_data.Items.Count - 1; }));
                         }  

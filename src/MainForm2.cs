@@ -125,7 +125,7 @@ namespace SerialPortControl
         private void bt_pulse_freq_set_Click(object sender, EventArgs e)
         {
             byte[] bData=new byte[7];
-            ushort temp=ushort.Parse(tb_pluse_freq_set.Text);
+            if (!ushort.TryParse(tb_pluse_freq_set.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA1;           /* 脉冲频率设置指令 */
@@ -146,7 +146,7 @@ namespace SerialPortControl
         private void bt_pluse_width_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_pluse_width_set.Text);
+            if (!ushort.TryParse(tb_pluse_width_set.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA2;           /* 脉冲宽度设置指令 */
@@ -164,10 +164,10 @@ namespace SerialPortControl
         private void bt_short_range_1_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[12];
-            ushort start = ushort.Parse(tb_shortrange_bld_set.Text);
-            ushort end = ushort.Parse(tb_shortrange_bld_set1.Text);
-            ushort num = ushort.Parse(tb_shortrange_stack_num.Text);
-            uint vol = uint.Parse(tb_shortrange_threshold.Text);
+            if (!ushort.TryParse(tb_shortrange_bld_set.Text, out ushort start)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_bld_set1.Text, out ushort end)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_stack_num.Text, out ushort num)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!uint.TryParse(tb_shortrange_threshold.Text, out uint vol)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA3;
@@ -194,10 +194,10 @@ namespace SerialPortControl
         private void bt_short_range_2_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[12];
-            ushort start = ushort.Parse(tb_shortrange_2_start.Text);
-            ushort end = ushort.Parse(tb_shortrange_2_off.Text);
-            ushort num = ushort.Parse(tb_shortrange_stack_num2.Text);
-            uint vol = uint.Parse(tb_shortrange_threshold2.Text);
+            if (!ushort.TryParse(tb_shortrange_2_start.Text, out ushort start)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_2_off.Text, out ushort end)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_stack_num2.Text, out ushort num)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!uint.TryParse(tb_shortrange_threshold2.Text, out uint vol)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA4;
@@ -224,10 +224,10 @@ namespace SerialPortControl
         private void bt_far_range_1_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[14];
-            ushort start = ushort.Parse(tb_farrange_1_start.Text);
-            ushort end = ushort.Parse(tb_farrange_1_off.Text);
-            ushort num = ushort.Parse(tb_farrange_stack_num.Text);
-            uint vol = uint.Parse(tb_farrange_threshold.Text);
+            if (!ushort.TryParse(tb_farrange_1_start.Text, out ushort start)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_1_off.Text, out ushort end)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_stack_num.Text, out ushort num)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!uint.TryParse(tb_farrange_threshold.Text, out uint vol)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA5;
@@ -257,10 +257,10 @@ namespace SerialPortControl
         private void bt_far_range_2_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[14];
-            ushort start = ushort.Parse(tb_farrange_2_start.Text);
-            ushort end = ushort.Parse(tb_farrange_2_off.Text);
-            ushort num = ushort.Parse(tb_farrange_stack_num2.Text);
-            uint vol = uint.Parse(tb_farrange_threshold2.Text);
+            if (!ushort.TryParse(tb_farrange_2_start.Text, out ushort start)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_2_off.Text, out ushort end)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_stack_num2.Text, out ushort num)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!uint.TryParse(tb_farrange_threshold2.Text, out uint vol)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA6;
@@ -291,11 +291,11 @@ namespace SerialPortControl
         private void bt_echo_width_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[10];
-            ushort start = ushort.Parse(tb_shortrange_width.Text);
-            ushort end = ushort.Parse(tb_shortrange_width1.Text);
-            ushort num = ushort.Parse(tb_farrange_width.Text);
-            ushort vol = ushort.Parse(tb_farrange_width1.Text);
-            ushort echo_smear_thres = ushort.Parse(tb_echo_smear_threshold.Text);
+            if (!ushort.TryParse(tb_shortrange_width.Text, out ushort start)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_width1.Text, out ushort end)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_width.Text, out ushort num)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_width1.Text, out ushort vol)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_echo_smear_threshold.Text, out ushort echo_smear_thres)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA7;
@@ -319,7 +319,7 @@ namespace SerialPortControl
         private void bt_noise_threshold_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_noise_threshold_set.Text);
+            if (!ushort.TryParse(tb_noise_threshold_set.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA8;           /* 接收相关门限设定指令 */
@@ -470,7 +470,7 @@ namespace SerialPortControl
         {
             byte[] bData = new byte[8];
     
-            uint temp = uint.Parse(tb_noise_check.Text);
+            if (!uint.TryParse(tb_noise_check.Text, out uint temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xD1;           /* 噪声采点指令 */
@@ -491,7 +491,7 @@ namespace SerialPortControl
         private void bt_once_measure_inside_Click(object sender, System.EventArgs e)
         {
             byte[] bData = new byte[7];
-            ushort temp = ushort.Parse(tb_once_measure_inside.Text);
+            if (!ushort.TryParse(tb_once_measure_inside.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
             bData[0] = 0xAA;
             bData[1] = 0xD2;           /* 试验模式： 3，直对近，5，直对中远，6，散射 */
             bData[2] = 0x07;
@@ -510,7 +510,7 @@ namespace SerialPortControl
         private void bt_oncerange_debug_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[7];
-            ushort temp = ushort.Parse(tb_oncerange_debug.Text);
+            if (!ushort.TryParse(tb_oncerange_debug.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xD3;          
@@ -566,7 +566,7 @@ namespace SerialPortControl
         private void button4_Click(object sender, System.EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_enlarge_state.Text);
+            if (!ushort.TryParse(tb_enlarge_state.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0x5A;
             bData[1] = 0x0C;
@@ -588,7 +588,7 @@ namespace SerialPortControl
         private void button5_Click(object sender, System.EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_enlarge_state.Text);
+            if (!ushort.TryParse(tb_enlarge_state.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0x5A;
             bData[1] = 0x0C;
@@ -628,7 +628,7 @@ namespace SerialPortControl
         private void bt_visable_cut_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_visable_cut.Text);
+            if (!ushort.TryParse(tb_visable_cut.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0x55;
             bData[1] = 0xF8;
@@ -649,7 +649,7 @@ namespace SerialPortControl
         private void bt_first_last_aim_cut_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_first_last_aim_cut.Text);
+            if (!ushort.TryParse(tb_first_last_aim_cut.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0x55;
             bData[1] = 0x22;
@@ -690,7 +690,7 @@ namespace SerialPortControl
         private void bt_stray_light_user_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[6];
-            ushort temp = ushort.Parse(tb_stray_light_user.Text);
+            if (!ushort.TryParse(tb_stray_light_user.Text, out ushort temp)) { MessageBox.Show("输入数据格式错误"); return; }
             bData[0] = 0x55;
             bData[1] = 0xFA;
             bData[2] = 0x02;

@@ -128,6 +128,19 @@ namespace SerialPortControl.Tests
         }
 
         [Theory]
+        [InlineData("bt_hardware_id", "tb_hardware_id=AB", false)]
+        [InlineData("bt_cycle", "tb_enlarge_state=3;tb_freq_set=70000", false)]
+        [InlineData("button2", "tb_adj1=0.975", false)]
+        [InlineData("btn_baud_setring", "cb_set_baud=abc", false)]
+        [InlineData("bt_pulse_freq_set", "tb_pluse_freq_set=", true)]
+        public void BadInput_ShowsAMessageAndSendsNothing(string button, string boxes, bool fpga)
+        {
+            StartLayout();
+            if (fpga) Click("bt_fpga_para_open");
+            Refused(button, boxes);
+        }
+
+        [Theory]
         [InlineData("bt_enter_debug", "44-65-62-75-67-4D-6F-64-65")]
         [InlineData("bt_exit_debug", "45-78-69-74-44-65-62-75-67")]
         [InlineData("button4", "5A-0C-02-00-00-F1")]

@@ -47,6 +47,37 @@ namespace SerialPortControl.Tests
         }
 
         [Theory]
+        [InlineData("55-01-0A-A5-00-09-29-00-2E-E0-00-64-05-74", 8, "tb_rang1=234.5;tb_rang2=1200.0;tb_apdhv=100;tb_apdtmp=5")]
+        [InlineData("AA-B5-0E-01-F4-0F-A0-00-C3-50-00-C8-EC-BB", 6, "tb_farrange_1_start=500;tb_farrange_1_off=4000;tb_farrange_threshold=50000;tb_farrange_stack_num=200")]
+        public void SplitReply_IsJoinedCheckedAndShown(string reply, int split, string boxes)
+        {
+            int errors = Errors();
+            Reply(reply, split);
+            Assert.Equal(errors, Errors());
+            foreach (string box in boxes.Split(';'))
+                Assert.Equal(box, box.Split('=')[0] + "=" + Value(box.Split('=')[0]));
+        }
+
+        [Fact]
+        public void SplitSevenEPacket_IsCheckedOverTheWholePacket()
+        {
+            Reply("55-01-0A-A5-00-09-29-00-2E-E0-00-64-05-74", 8);  // 0x7E 帧沿用这一包的长度 14 拼接
+            int errors = Errors();
+            Reply("7E-10-00-00-00-05-01-02-03-04-05-06-12-7E", 8);
+            Assert.Equal(errors, Errors());
+        }
+
+        [Fact]
+        public void Backlog_OfAHundredBytesIsDropped_AndTheNextReplyIsShown()
+        {
+            Open();
+            Write(new byte[120]);
+            System.Threading.Thread.Sleep(300);
+            Reply("55-06-04-00-00-30-39-5E");
+            Assert.Equal("12345", Text("tb_lsnum"));
+        }
+
+        [Theory]
         [InlineData("55-06-04-00-00-00-05-53")]
         [InlineData("AA-B8-06-0C-00-BB")]
         public void WrongCheck_AddsChecksumErrorToLbData(string reply)

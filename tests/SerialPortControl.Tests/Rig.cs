@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -70,10 +71,7 @@ namespace SerialPortControl.Tests
         /// <summary>填入输入框（"名=值;名=值"），点击按钮，返回线路上收到的帧（十六进制），并核对 listBox_TX 与 tb_txcnt。</summary>
         public static string Sent(string button, string boxes = "", int frames = 1)
         {
-            Open();
-            foreach (string box in boxes.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                Set(box.Split('=')[0], box.Split('=')[1]);
-            Read(0);
+            Fill(boxes);
             int tx = int.Parse(Text("tb_txcnt"));
             Click(button);
             string line = BitConverter.ToString(Read(200));
@@ -83,13 +81,51 @@ namespace SerialPortControl.Tests
             return line;
         }
 
-        /// <summary>在线路上写一帧应答，等到 tb_rxcnt 计数。</summary>
-        public static void Reply(string hex)
+        /// <summary>填入输入框后点击按钮，等到弹出的提示框并关闭它，核对线路上没有帧、tb_txcnt 不变。</summary>
+        public static void Refused(string button, string boxes)
+        {
+            Fill(boxes);
+            string tx = Text("tb_txcnt");
+            Task click = Task.Run(() => Click(button));
+            Form box = null;
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (box == null && !click.IsCompleted && DateTime.Now < end)
+            {
+                Thread.Sleep(50);
+                box = UI(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Window));
+            }
+            if (box != null)
+                UI(() => box.Close());
+            click.Wait();
+            Assert.NotNull(box);
+            Assert.Empty(Read(200));
+            Assert.Equal(tx, Text("tb_txcnt"));
+        }
+
+        static void Fill(string boxes)
+        {
+            Open();
+            foreach (string box in boxes.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                Set(box.Split('=')[0], box.Split('=')[1]);
+            Read(0);
+        }
+
+        /// <summary>在线路上写字节（测距机一侧）。</summary>
+        public static void Write(byte[] bytes) { write(master, bytes, (IntPtr)bytes.Length); }
+
+        /// <summary>在线路上写一帧应答，等到 tb_rxcnt 计数；split 大于 0 时先写前 split 个字节，隔过一次查询再写其余。</summary>
+        public static void Reply(string hex, int split = 0)
         {
             Open();
             int rx = int.Parse(Text("tb_rxcnt"));
             byte[] frame = Array.ConvertAll(hex.Split('-'), h => Convert.ToByte(h, 16));
-            write(master, frame, (IntPtr)frame.Length);
+            if (split > 0)
+            {
+                Write(frame.Take(split).ToArray());
+                Thread.Sleep(200);
+                frame = frame.Skip(split).ToArray();
+            }
+            Write(frame);
             DateTime end = DateTime.Now.AddSeconds(5);
             while (Text("tb_rxcnt") == rx.ToString() && DateTime.Now < end)
                 Thread.Sleep(20);
