@@ -37,19 +37,9 @@ namespace SerialPortControl.Tests
             "tb_y2_24bit=2000;tb_x1_16bit=10;tb_x2_16bit=20;tb_y3_24bit=3000;tb_y4_24bit=4000;tb_x3_16bit=30;tb_x4_16bit=40;tb_oncerange_stacktime=500")]
         [InlineData("AA-E3-10-06-04-D2-01-F4-16-2E-02-58-96-F6-98-BB", "tb_once_debug_state=6;tb_distance_24bit=1234;tb_energy_32bit=500;" +
             "tb_distance_24bit_2=5678;tb_energy_32bit_1=600;tb_apdhv=150;tb_apdtmp=-10")]
-        public void Reply_IsCountedCheckedAndShown(string reply, string boxes)
-        {
-            int errors = Errors();
-            Reply(reply);
-            Assert.Equal(errors, Errors());
-            foreach (string box in boxes.Split(';'))
-                Assert.Equal(box, box.Split('=')[0] + "=" + Value(box.Split('=')[0]));
-        }
-
-        [Theory]
-        [InlineData("55-01-0A-A5-00-09-29-00-2E-E0-00-64-05-74", 8, "tb_rang1=234.5;tb_rang2=1200.0;tb_apdhv=100;tb_apdtmp=5")]
-        [InlineData("AA-B5-0E-01-F4-0F-A0-00-C3-50-00-C8-EC-BB", 6, "tb_farrange_1_start=500;tb_farrange_1_off=4000;tb_farrange_threshold=50000;tb_farrange_stack_num=200")]
-        public void SplitReply_IsJoinedCheckedAndShown(string reply, int split, string boxes)
+        [InlineData("55-01-0A-A5-00-09-29-00-2E-E0-00-64-05-74", "tb_rang1=234.5;tb_rang2=1200.0;tb_apdhv=100;tb_apdtmp=5", 8)]
+        [InlineData("AA-B5-0E-01-F4-0F-A0-00-C3-50-00-C8-EC-BB", "tb_farrange_1_start=500;tb_farrange_1_off=4000;tb_farrange_threshold=50000;tb_farrange_stack_num=200", 6)]
+        public void Reply_IsCountedCheckedAndShown(string reply, string boxes, int split = 0)
         {
             int errors = Errors();
             Reply(reply, split);
