@@ -87,18 +87,18 @@ namespace SerialPortControl
             {
                 return;
             }
-            if (serialPort1.BytesToRead>= 100)
+            if (serialPort1.BytesToRead>= buffer.Length)
             {
                 serialPort1.DiscardInBuffer();//积压过多，丢弃后重新接收
                 return;            
             }
             len = serialPort1.BytesToRead;
-            if(len>=100)
+            if(len>=buffer.Length)
             {
                 len = 0;            
             }
           
-             ReDatas = new byte[100];
+             ReDatas = new byte[buffer.Length];
             serialPort1.Read(ReDatas, 0, len);
             serialPort1.DiscardInBuffer();//丢弃来自串口的数据
 
@@ -177,8 +177,6 @@ namespace SerialPortControl
             System.Threading.Thread.Sleep(10);//需睡眠保证数据完整性
             if (((buffer[0] == 0x55) && (uart_rx_eop == 1)) || ((buffer[0] == 0x7E) && (uart_rx_eop == 1))||((buffer[0]==0xAA) && (uart_rx_eop==1)))
                 {                                    
-                    string str = "0";
-                    lb_data.Invoke((Action)(()  =>{str = "0";}));
                     tb_rxcnt.Invoke((Action)(() => { rx_cnt++; tb_rxcnt.Text = rx_cnt.ToString(); }));
                     uart_rx_eop = 0;
 
@@ -324,10 +322,6 @@ namespace SerialPortControl
                         {
                             apd_tmp = -(apd_tmp ^ 0xFF) - 1;
                         }
-                        else
-                        {
-                            apd_tmp = (int)apd_tmp;
-                        }
                       
                         tb_apdtmp.Invoke((Action)(() => { tb_apdtmp.Text = apd_tmp.ToString(); }));
                     }
@@ -357,13 +351,9 @@ namespace SerialPortControl
                         {
                             apd_tmp = -(apd_tmp ^ 0xFF) - 1;
                         }
-                        else
-                        {
-                            apd_tmp = (int)apd_tmp;
-                        }
 
                         tb_apdtmp.Invoke((Action)(() => { tb_apdtmp.Text = apd_tmp.ToString(); }));
-                        tb_p5v.Invoke((Action)(() => { tb_p5v.Text = ((ushort)(buffer[9] * 256 + buffer[10])).ToString(); }));
+                        tb_p5v.Invoke((Action)(() => { tb_p5v.Text = (buffer[9] * 256 + buffer[10]).ToString(); }));
                     }
                     else if (buffer[1] == 6)
                     {
@@ -469,10 +459,6 @@ namespace SerialPortControl
                         {
                             apd_tmp = -(apd_tmp ^ 0xFF) - 1;
                         }
-                        else
-                        {
-                            apd_tmp = (int)apd_tmp;
-                        }
 
                         tb_apdtmp.Invoke((Action)(() => { tb_apdtmp.Text = apd_tmp.ToString(); }));
                    }
@@ -560,7 +546,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj1.Invoke((Action)(() => { tb_adj1.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj1.Invoke((Action)(() => { tb_adj1.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -572,7 +558,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj2.Invoke((Action)(() => { tb_adj2.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj2.Invoke((Action)(() => { tb_adj2.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -584,7 +570,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj3.Invoke((Action)(() => { tb_adj3.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj3.Invoke((Action)(() => { tb_adj3.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -596,7 +582,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj4.Invoke((Action)(() => { tb_adj4.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj4.Invoke((Action)(() => { tb_adj4.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -607,7 +593,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj5.Invoke((Action)(() => { tb_adj5.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj5.Invoke((Action)(() => { tb_adj5.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -619,7 +605,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj6.Invoke((Action)(() => { tb_adj6.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj6.Invoke((Action)(() => { tb_adj6.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -631,7 +617,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj7.Invoke((Action)(() => { tb_adj7.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj7.Invoke((Action)(() => { tb_adj7.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -642,7 +628,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj8.Invoke((Action)(() => { tb_adj8.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj8.Invoke((Action)(() => { tb_adj8.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -653,7 +639,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj9.Invoke((Action)(() => { tb_adj9.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj9.Invoke((Action)(() => { tb_adj9.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
@@ -665,7 +651,7 @@ namespace SerialPortControl
                         if ((tmp & 0x8000) == 0x8000)
                         {
                             tmp = -(tmp ^ 0xFFFF) - 1;
-                            tb_adj10.Invoke((Action)(() => { tb_adj10.Text = (Convert.ToInt16(tmp) * 0.0039 * 2.5).ToString(); }));
+                            tb_adj10.Invoke((Action)(() => { tb_adj10.Text = (tmp * 0.0039 * 2.5).ToString(); }));
                         }
                         else
                         {
