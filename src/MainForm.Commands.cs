@@ -60,13 +60,13 @@ namespace SerialPortControl
         private void button1_Click(object sender, EventArgs e)
         {
             byte[] cmd = new byte[6];
-            ushort scan_angle ;
-            if (!ushort.TryParse(tb_enlarge_state.Text, out scan_angle)) { MessageBox.Show("输入数据格式错误"); return; }
+            ushort system_state ;
+            if (!ushort.TryParse(tb_enlarge_state.Text, out system_state)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x01;//命令头
             cmd[2] = 0x02;//命令长度
-            cmd[3] = (byte)(scan_angle);
+            cmd[3] = (byte)(system_state);
             cmd[4] = 0;
             cmd[5] = (byte)(cmd[0] ^ cmd[1] ^ cmd[2]^ cmd[3] ^ cmd[4]);
 
@@ -610,14 +610,14 @@ namespace SerialPortControl
         private void bt_hardware_num_Click(object sender, EventArgs e)
         {
             byte[] cmd = new byte[6];
-            ushort hardware_numr;
-            if (!ushort.TryParse(tb_hardware_num.Text, out hardware_numr)) { MessageBox.Show("输入数据格式错误"); return; }
+            ushort hardware_num;
+            if (!ushort.TryParse(tb_hardware_num.Text, out hardware_num)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0xE4;//命令头
             cmd[2] = 0x02;//命令长度
-            cmd[3] = (byte)(hardware_numr >> 8);
-            cmd[4] = (byte)(hardware_numr & 0xff);
+            cmd[3] = (byte)(hardware_num >> 8);
+            cmd[4] = (byte)(hardware_num & 0xff);
             cmd[5] = (byte)(cmd[0] ^ cmd[1] ^ cmd[2] ^ cmd[3] ^ cmd[4]);
 
             SendPort(cmd);
@@ -773,14 +773,14 @@ namespace SerialPortControl
         private void btn_tpg_Click(object sender, EventArgs e)
         {
             byte[] cmd = new byte[6];
-            ushort temp_gp;
-            if (!ushort.TryParse(tb_tpg.Text, out temp_gp)) { MessageBox.Show("输入数据格式错误"); return; }
+            ushort tpg_dly_num;
+            if (!ushort.TryParse(tb_tpg.Text, out tpg_dly_num)) { MessageBox.Show("输入数据格式错误"); return; }
 
             cmd[0] = 0x55;
             cmd[1] = 0x23;//命令头
             cmd[2] = 0x02;//命令长度
-            cmd[3] = (byte)(temp_gp >> 8);
-            cmd[4] = (byte)(temp_gp & 0xff);
+            cmd[3] = (byte)(tpg_dly_num >> 8);
+            cmd[4] = (byte)(tpg_dly_num & 0xff);
             cmd[5] = (byte)(cmd[0] ^ cmd[1] ^ cmd[2] ^ cmd[3] ^ cmd[4]);
 
             SendPort(cmd);
