@@ -745,7 +745,7 @@ namespace SerialPortControl
             this.bt_far_range_2_find.Location = new System.Drawing.Point(126, 165);
             this.bt_far_range_2_find.Size = new System.Drawing.Size(110, 23);
             this.bt_far_range_2_find.Text = "远程2查询";
-            this.bt_far_range_2_find.Click += new System.EventHandler(this.button3_Click_1);
+            this.bt_far_range_2_find.Click += new System.EventHandler(this.bt_far_range_2_find_Click);
             this.tb_farrange_2_start.Location = new System.Drawing.Point(242, 165);
             this.tb_farrange_2_start.Size = new System.Drawing.Size(56, 21);
             this.tb_farrange_2_start.Text = "0";

@@ -82,7 +82,7 @@ namespace SerialPortControl
             SaveFileDialog save = new SaveFileDialog();
 
             //设置文件名为系统时间
-            DateTime time = System.DateTime.Now;
+            DateTime time = DateTime.Now;
             save.FileName = time.Year.ToString() + time.Month.ToString("00")
                 + time.Day.ToString("00") + "-" + time.Hour.ToString("00");
             save.Filter = "(*.txt)|*.txt";
@@ -109,8 +109,7 @@ namespace SerialPortControl
             this.groupBox5.Visible = false;
             this.groupBox3.Visible = true;
             this.groupBox3.Location = this.gb_conf.Location;
-            Size fpga_opend_size = new Size(1228, 732);
-            this.Size = fpga_opend_size;
+            this.Size = new Size(1228, 732);
         }
 
         private void bt_fpga_para_off_Click(object sender, EventArgs e)
@@ -118,8 +117,7 @@ namespace SerialPortControl
             this.gb_conf.Visible = false;
             this.groupBox5.Visible = false;
             this.groupBox3.Visible = false;
-            Size fpga_opend_size = new Size(633, 732);
-            this.Size = fpga_opend_size;
+            this.Size = new Size(633, 732);
         }
 
         private void bt_pulse_freq_set_Click(object sender, EventArgs e)
@@ -291,19 +289,19 @@ namespace SerialPortControl
         private void bt_echo_width_set_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[10];
-            if (!ushort.TryParse(tb_shortrange_width.Text, out ushort start)) { MessageBox.Show("输入数据格式错误"); return; }
-            if (!ushort.TryParse(tb_shortrange_width1.Text, out ushort end)) { MessageBox.Show("输入数据格式错误"); return; }
-            if (!ushort.TryParse(tb_farrange_width.Text, out ushort num)) { MessageBox.Show("输入数据格式错误"); return; }
-            if (!ushort.TryParse(tb_farrange_width1.Text, out ushort vol)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_width.Text, out ushort shortrange_width)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_shortrange_width1.Text, out ushort shortrange_width1)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_width.Text, out ushort farrange_width)) { MessageBox.Show("输入数据格式错误"); return; }
+            if (!ushort.TryParse(tb_farrange_width1.Text, out ushort farrange_width1)) { MessageBox.Show("输入数据格式错误"); return; }
             if (!ushort.TryParse(tb_echo_smear_threshold.Text, out ushort echo_smear_thres)) { MessageBox.Show("输入数据格式错误"); return; }
 
             bData[0] = 0xAA;
             bData[1] = 0xA7;
             bData[2] = 0x0A;
-            bData[3] = (byte)(start);
-            bData[4] = (byte)(end);
-            bData[5] = (byte)(num);
-            bData[6] = (byte)vol;
+            bData[3] = (byte)(shortrange_width);
+            bData[4] = (byte)(shortrange_width1);
+            bData[5] = (byte)(farrange_width);
+            bData[6] = (byte)farrange_width1;
             bData[7] = (byte)(echo_smear_thres);
             bData[8] = (byte)(bData[0] + bData[1] + bData[2] + bData[3] + bData[4] + bData[5] +
                             bData[6] + bData[7]);
@@ -386,7 +384,7 @@ namespace SerialPortControl
 
         private void bt_short_range_2_find_Click(object sender, EventArgs e)
         {
-            byte[] bData = new byte[5]; ;
+            byte[] bData = new byte[5];
 
             bData[0] = 0xAA;
             bData[1] = 0xc4;
@@ -418,7 +416,7 @@ namespace SerialPortControl
             tb_txcnt.Text = tx_cnt.ToString();
         }
 
-        private void button3_Click_1(object sender, EventArgs e)
+        private void bt_far_range_2_find_Click(object sender, EventArgs e)
         {
             byte[] bData = new byte[5];
 
@@ -496,7 +494,7 @@ namespace SerialPortControl
             bData[1] = 0xD2;           /* 试验模式： 3，直对近，5，直对中远，6，散射 */
             bData[2] = 0x07;
             bData[3] = (byte)temp;
-            bData[4] = (byte)0x00;
+            bData[4] = 0x00;
             bData[5] = (byte)(bData[0] + bData[1] + bData[2] + bData[3] + bData[4]);
 
             bData[6] = 0xBB;
@@ -516,7 +514,7 @@ namespace SerialPortControl
             bData[1] = 0xD3;          
             bData[2] = 0x07;
             bData[3] = (byte)temp;
-            bData[4] = (byte)0x00;
+            bData[4] = 0x00;
             bData[5] = (byte)(bData[0] + bData[1] + bData[2] + bData[3] + bData[4]);
 
             bData[6] = 0xBB;
